@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using RestSharp.Authenticators;
+using XingNet.Web.DTO;
+
+namespace XingNet.Web.Communication.Base
+{
+    /// <summary>
+    /// Empty class with no members to call.
+    /// </summary>
+    class XingNetAPIRequests
+    {
+    }
+}

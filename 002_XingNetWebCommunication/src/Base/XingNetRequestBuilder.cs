@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using RestSharp.Authenticators;
+using XingNet.Web.DTO;
+
+
+namespace XingNet.Web.Communication.Base
+{
+    /// <summary>
+    /// Empty class that builds no requests yet.
+    /// </summary>
+    class XingNetRequestBuilder
+    {
+    }
+}
