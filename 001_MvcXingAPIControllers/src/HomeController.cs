@@ -7,6 +7,7 @@ namespace MvcXingAPI.Controllers
     using XingNet.Web.Communication.Base;
     using XingNet.Web.Communication.Requests;
     using XingNet.Web.Model.v1_Users;
+    using HttpCookie = System.Web.HttpCookie;
 
     public class HomeController : Controller
     {
@@ -54,7 +55,7 @@ namespace MvcXingAPI.Controllers
         {
             _TokenHandler = new XingNetTokenHandler(ConsumerKey, ConsumerSecret);
             CallbackUrl = new Uri(Request.Url.Scheme + "://" + Request.Url.Authority + "/Home/LoginCallBack");
-            var client = XingBaseClient.GetClient(_TokenHandler,
+            var client = (RestClient)XingBaseClient.GetClient(_TokenHandler,
                 CallbackUrl.ToString(), XingBaseClient.RequestMode.RequestToken);
 
             var request = new RestRequest("v1/request_token", Method.POST);
@@ -81,7 +82,7 @@ namespace MvcXingAPI.Controllers
             var request = new RestRequest("/v1/access_token", Method.POST);
             request.AddParameter("oauth_token", _TokenHandler.Access_Token);
             request.AddParameter("oauth_verifier", _TokenHandler.Verifier);
-            var client = XingBaseClient.GetClient(_TokenHandler, CallbackUrl.ToString(), XingBaseClient.RequestMode.AccessToken);
+            var client = (RestClient)XingBaseClient.GetClient(_TokenHandler, CallbackUrl.ToString(), XingBaseClient.RequestMode.AccessToken);
             dynamic response = client.Execute(request);
             var qs = HttpUtility.ParseQueryString(response.Content);
             _TokenHandler.Access_Token = qs["oauth_token"];
@@ -118,7 +119,7 @@ namespace MvcXingAPI.Controllers
 
             var v1UsersRequest = new v1_Users_Request(_TokenHandler);
             UserProfile user = v1UsersRequest.GetProfileForLoggedInUser().UserProfiles[0];
-            return View(Response);
+            return View(user);
         }
     }
 }

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using RestSharp;
 using RestSharp.Authenticators;
 using RestSharp.Deserializers;
-using XingNet.Web.DTO;
 
 namespace XingNet.Web.Communication.Base
 {

@@ -1,11 +1,15 @@
 using RestSharp;
 using RestSharp.Authenticators;
-using XingNet.Web.DTO;
 
 namespace XingNet.Web.Communication.Base
 {
     public class XingBaseClient
     {
+
+        /// <summary>
+        /// The API's address: the setting XING_API_URL, else https://api.xing.com.
+        /// </summary>
+        static readonly string ApiUrl = System.Environment.GetEnvironmentVariable("XING_API_URL") ?? "https://api.xing.com";
 
         public enum RequestMode
         {
@@ -22,7 +26,7 @@ namespace XingNet.Web.Communication.Base
         /// </summary>
         public static object GetClient(XingNetTokenHandler _TokenHandler)
         {
-            RestClient Client = new RestClient("https://api.xing.com");
+            RestClient Client = new RestClient(ApiUrl);
             Client.Authenticator = OAuth1Authenticator.ForProtectedResource(_TokenHandler.ConsumerKey, _TokenHandler.ConsumerSecret, _TokenHandler.Access_Token, _TokenHandler.Access_Token_Secret);
 
             return Client;
@@ -35,7 +39,7 @@ namespace XingNet.Web.Communication.Base
         /// </summary>
         public static object GetClient(XingNetTokenHandler _TokenHandler, string callbackUrl, RequestMode Mode)
         {
-            RestClient Client = new RestClient("https://api.xing.com");
+            RestClient Client = new RestClient(ApiUrl);
 
             switch (Mode)
             {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using RestSharp.Authenticators;
-using XingNet.Web.DTO;
 
 
 namespace XingNet.Web.Communication.Base

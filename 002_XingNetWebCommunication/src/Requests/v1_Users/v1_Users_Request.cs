@@ -49,7 +49,7 @@ namespace XingNet.Web.Communication.Requests.v1_Users
             {
                 // Requests a single id and keeps the first profile returned; a null ID throws
                 // before any request.
-                _Profile = new XingNet.Web.Communication.Requests.v1_Users.v1_Users_Request(_TokenHandler).GetUserByID(new string[] { ID.ToString() }).UserProfiles[0];
+                _Profile = new XingNet.Web.Communication.Requests.v1_Users_Request(_TokenHandler).GetUserByID(new string[] { ID.ToString() }).UserProfiles[0];
                 return _Profile;
             }
             else { return _Profile; }

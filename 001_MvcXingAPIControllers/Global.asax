@@ -1,0 +1,1 @@
+<%@ Application Inherits="MvcXingAPI.MvcApplication" Language="C#" %>
