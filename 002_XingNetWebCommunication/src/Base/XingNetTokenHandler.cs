@@ -1,4 +1,7 @@
+using RestSharp;
 using System;
+using System.Net;
+using System.Web;
 
 namespace XingNet.Web.Communication.Base
 {
@@ -29,19 +32,35 @@ namespace XingNet.Web.Communication.Base
         }
 
         /// <summary>
-        /// Always returns false and sets none of the token properties.
+        /// Asks for a request token; on success sets Access_Token and Access_Token_Secret to it and
+        /// returns true, else returns false and sets nothing.
         /// </summary>
         public bool GetRequestToken(String CallbackURL)
         {
-            return false;
+            return RequestTokens(CallbackURL, XingBaseClient.RequestMode.RequestToken, "v1/request_token");
         }
 
         /// <summary>
-        /// Always returns false and leaves Access_Token and Access_Token_Secret unchanged.
+        /// Trades the request token and its Verifier for an access token; on success sets
+        /// Access_Token, Access_Token_Secret and UserID and returns true, else returns false.
         /// </summary>
         public bool GetAuthorizationToken(String CallbackURL)
         {
-            return false;
+            return RequestTokens(CallbackURL, XingBaseClient.RequestMode.AuthorizeToken, "/v1/access_token");
+        }
+
+        // POSTs to the resource signed in the given mode and reads the form-encoded tokens of an OK reply.
+        private bool RequestTokens(String CallbackURL, XingBaseClient.RequestMode Mode, String Resource)
+        {
+            var client = (RestClient)XingBaseClient.GetClient(this, CallbackURL, Mode);
+            var response = client.Execute(new RestRequest(Resource, Method.POST));
+            if (response.StatusCode != HttpStatusCode.OK) { return false; }
+
+            var qs = HttpUtility.ParseQueryString(response.Content);
+            Access_Token = qs["oauth_token"];
+            Access_Token_Secret = qs["oauth_token_secret"];
+            UserID = qs["user_id"] ?? UserID;
+            return true;
         }
     }
 }

@@ -58,6 +58,7 @@ namespace XingNet.Web.Communication.Requests.v1_Users
 
     public class v1_Users_IDCard
     {
-
+        [JsonProperty(PropertyName = "users")]
+        public UserProfile[] UserProfiles { get; set; }
     }
 }
