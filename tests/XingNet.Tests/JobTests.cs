@@ -71,14 +71,13 @@ namespace XingNet.Tests
         public void UserLoginTradesNameAndPasswordForAnAccessToken()
         {
             var handler = new XingNetTokenHandler("test-key", "test-secret") { UserName = "mia.wagner@example.com", Password = "mia-pw" };
-            var request = new RestRequest("/v1/access_token", Method.POST);
-            var reply = ((RestClient)XingBaseClient.GetClient(handler, "", XingBaseClient.RequestMode.UserLogin)).Execute(request);
-            handler.Access_Token = HttpUtility.ParseQueryString(reply.Content)["oauth_token"];
+            Func<IRestResponse> login = () => ((RestClient)XingBaseClient.GetClient(handler, "", XingBaseClient.RequestMode.UserLogin))
+                .Execute(new RestRequest("/v1/access_token", Method.POST));
+            handler.Access_Token = HttpUtility.ParseQueryString(login().Content)["oauth_token"];
             Assert.Equal("Mia Wagner", new v1_Users_Request(handler).GetProfileForLoggedInUser().UserProfiles[0].DisplayName);
 
             handler.Password = "wrong";
-            reply = ((RestClient)XingBaseClient.GetClient(handler, "", XingBaseClient.RequestMode.UserLogin)).Execute(request);
-            Assert.Equal(HttpStatusCode.Unauthorized, reply.StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, login().StatusCode);
         }
 
         [Fact]
