@@ -42,7 +42,7 @@ namespace XingNet.Tests
 
             var request = new v1_Users_Request(handler);
             Assert.Equal("Anna Berger", request.GetProfileForLoggedInUser().UserProfiles[0].DisplayName);
-            Assert.Equal("1001_anna", request.GetIDCardForLoggedInUser().UserProfiles[0].ID);
+            Assert.Equal("1001_anna", request.GetIDCardForLoggedInUser().IDCard.ID);
         }
 
         [Fact]
@@ -83,13 +83,20 @@ namespace XingNet.Tests
         [Fact]
         public async Task SiteSignsInAndShowsTheMember()
         {
-            using (var client = new HttpClient())
+            var browser = new HttpClientHandler();
+            using (var client = new HttpClient(browser))
             {
                 var index = await client.GetAsync(Site + "/Home/Login");
                 Assert.Equal(Site + "/", index.RequestMessage.RequestUri.ToString());
                 Assert.Contains("<h2>Anna Berger</h2>", await index.Content.ReadAsStringAsync());
                 Assert.Contains("anna.berger@example.com", await client.GetStringAsync(Site + "/Home/About"));
                 Assert.Contains("Your contact page.", await client.GetStringAsync(Site + "/Home/Contact"));
+                Assert.True(browser.CookieContainer.GetCookies(new Uri(Site))["localhost"].HttpOnly);
+            }
+            // The sign-in stays with its own browser: another one, not signed in, gets no one's profile.
+            using (var other = new HttpClient())
+            {
+                Assert.False((await other.GetAsync(Site + "/Home/Index")).IsSuccessStatusCode);
             }
         }
     }
