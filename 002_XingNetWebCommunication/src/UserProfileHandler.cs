@@ -23,11 +23,11 @@ namespace XingNet.Web.Communication
             string FormattedIDList = "";
             foreach (var item in IDList)
             {
-                // Each id gets a trailing comma, so {"a", "b"} becomes "a,b," and an empty array
+                // The ids are joined with commas, so {"a", "b"} becomes "a,b" and an empty array
                 // leaves the path as "/v1/users/". A null array throws before any request is sent.
                 FormattedIDList += item + ",";
             }
-            RestRequest restRequest = new RestRequest("/v1/users/" + FormattedIDList);
+            RestRequest restRequest = new RestRequest("/v1/users/" + FormattedIDList.TrimEnd(','));
             // A new client is built from the stored token on every call.
             dynamic response = XingBaseClient.GetClient(TokenHandler).Execute(restRequest);
             Xunit.Assert.NotNull(response);
@@ -47,8 +47,8 @@ namespace XingNet.Web.Communication
         }
         public UserResponse GetIDCardForLoggedInUser()
         {
-            //https://api.xing.com/v1/users/me
-            RestRequest restRequest = new RestRequest("/v1/users/me");
+            //https://api.xing.com/v1/users/me/id_card
+            RestRequest restRequest = new RestRequest("/v1/users/me/id_card");
             dynamic response = XingBaseClient.GetClient(TokenHandler).Execute(restRequest);
             Xunit.Assert.NotNull(response);
             Xunit.Assert.Equal(HttpStatusCode.OK, response.StatusCode);

@@ -75,6 +75,9 @@ var users = app.MapGroup("/v1/users").AddEndpointFilter(async (context, next) =>
 
 users.MapGet("/me", (HttpRequest request) => Results.Json(new { users = new[] { Profile(Caller(request)!) } }));
 
+users.MapGet("/me/id_card", (HttpRequest request) => Results.Json(new { id_card = Caller(request)!
+    .Where(field => field.Key is "id" or "display_name" or "permalink").ToDictionary() }));
+
 users.MapGet("/find_by_emails", (string emails) =>
 {
     var found = emails.Split(',', StringSplitOptions.RemoveEmptyEntries)

@@ -19,14 +19,14 @@ namespace XingNet.Web.Communication.Requests
 
         public Users GetUserByID(string[] IDList)
         {
-            // IDs are joined with a trailing comma, so {"a","b"} gives "a,b," and the path becomes
-            // "/v1/users/a,b,"; an empty array gives "/v1/users/".
+            // IDs are joined with commas, so {"a","b"} gives the path "/v1/users/a,b"; an empty array
+            // gives "/v1/users/".
             string List = "";
             foreach (string ID in IDList)
             {
                 List += ID + ",";
             }
-            RestRequest request = new RestRequest("/v1/users/" + List + "");
+            RestRequest request = new RestRequest("/v1/users/" + List.TrimEnd(','));
             // The client is dynamic, so Execute and the response members are bound at runtime and
             // a mismatch shows up only when the call runs.
             dynamic restClient = XingBaseClient.GetClient(TokenHandler);
@@ -65,9 +65,7 @@ namespace XingNet.Web.Communication.Requests
         /// <returns>v1_Users_IDCard</returns>
         public v1_Users_IDCard GetIDCardForLoggedInUser()
         {
-            // This requests the same path as GetProfileForLoggedInUser; only the type the reply is
-            // deserialized into differs.
-            RestRequest request = new RestRequest("/v1/users/me");
+            RestRequest request = new RestRequest("/v1/users/me/id_card");
             dynamic restClient = XingBaseClient.GetClient(TokenHandler);
             var restResponse = restClient.Execute(request);
             Assert.NotNull(restResponse);
@@ -86,8 +84,7 @@ namespace XingNet.Web.Communication.Requests
         /// <returns>FindByMail</returns>
         public FindByMail FindByMail(string[] Emails, Fields Fields = Fields.None)
         {
-            // Addresses are joined with a trailing comma, like the IDs above, and sent as one
-            // "emails" parameter.
+            // Addresses are joined with commas, like the IDs above, and sent as one "emails" parameter.
             string email = "";
             foreach (string Email in Emails)
             {
@@ -98,7 +95,7 @@ namespace XingNet.Web.Communication.Requests
             // Unlike the other calls, this lookup asks for a client in ProtectedData mode.
             dynamic restClient = XingBaseClient.GetClient(TokenHandler, "", XingBaseClient.RequestMode.ProtectedData);
 
-            request.AddParameter("emails", email);
+            request.AddParameter("emails", email.TrimEnd(','));
 
             var restResponse = restClient.Execute(request);
 

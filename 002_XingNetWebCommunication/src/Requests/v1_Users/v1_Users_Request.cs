@@ -58,7 +58,10 @@ namespace XingNet.Web.Communication.Requests.v1_Users
 
     public class v1_Users_IDCard
     {
-        [JsonProperty(PropertyName = "users")]
-        public UserProfile[] UserProfiles { get; set; }
+        /// <summary>
+        /// The member's ID card: id, display name and permalink
+        /// </summary>
+        [JsonProperty(PropertyName = "id_card")]
+        public UserProfile IDCard { get; set; }
     }
 }
