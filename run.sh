@@ -12,7 +12,7 @@ trap 'kill "${pids[@]}" 2>/dev/null; wait; rm -rf "$tmp"' EXIT
 trap 'exit 130' INT TERM
 
 dotnet stubs/XingApi/bin/Debug/net10.0/XingApi.dll --urls "$XING_API_URL" & pids+=($!)
-fastcgi-mono-server4 /applications=/:"$PWD/001_MvcXingAPIControllers" /socket=tcp:127.0.0.1:9000 & pids+=($!)
+fastcgi-mono-server4 /applications=/:"$PWD/MvcXingAPI" /socket=tcp:127.0.0.1:9000 & pids+=($!)
 nginx -p "$PWD/" -c nginx.conf -e stderr -g "daemon off; pid $tmp/nginx.pid;" & pids+=($!)
 for port in 5080 9000 8080; do
     for try in $(seq 60); do (: </dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 1; done
