@@ -35,12 +35,12 @@ namespace MvcXingAPI.Controllers
                 _TokenHandler.Access_Token = "YOUR_ACCESS_TOKEN";
                 _TokenHandler.Access_Token_Secret = "YOUR_ACCESS_TOKEN_SECRET";
             }
-            if (Request.Cookies["Localhost"] != null)
+            if (Request.Cookies["localhost"] != null)
             {
-                HttpCookie cookies = Request.Cookies["Localhost"];
-                _TokenHandler.Access_Token = cookies.Values["oauth_token"];
-                _TokenHandler.Access_Token_Secret = UnprotectSecret(cookies.Values["oauth_token_secret"]);
-                _TokenHandler.Verifier = cookies.Values["verifier"];
+                HttpCookie cookie = Request.Cookies["localhost"];
+                _TokenHandler.Access_Token = cookie.Values["oauth_token"];
+                _TokenHandler.Access_Token_Secret = UnprotectSecret(cookie.Values["oauth_token_secret"]);
+                _TokenHandler.Verifier = cookie.Values["verifier"];
             }
 
             var v1UsersRequest = new v1_Users_Request(_TokenHandler);
@@ -102,8 +102,7 @@ namespace MvcXingAPI.Controllers
             _TokenHandler.Access_Token_Secret = qs["oauth_token_secret"];
             _TokenHandler.UserID = qs["User_ID"];
 
-            HttpCookie myCookie = new HttpCookie("Localhost");
-            myCookie.Name = "localhost";
+            HttpCookie myCookie = new HttpCookie("localhost");
             myCookie.Domain = Request.Url.Host;
             myCookie.Expires = DateTime.Now.AddYears(2);
             myCookie.HttpOnly = true;
@@ -124,12 +123,12 @@ namespace MvcXingAPI.Controllers
                 _TokenHandler.Access_Token = "YOUR_ACCESS_TOKEN";
                 _TokenHandler.Access_Token_Secret = "YOUR_ACCESS_TOKEN_SECRET";
             }
-            if (Request.Cookies["Localhost"] != null)
+            if (Request.Cookies["localhost"] != null)
             {
-                HttpCookie cookies = Request.Cookies["Localhost"];
-                _TokenHandler.Access_Token = cookies.Values["oauth_token"];
-                _TokenHandler.Access_Token_Secret = UnprotectSecret(cookies.Values["oauth_token_secret"]);
-                _TokenHandler.Verifier = cookies.Values["verifier"];
+                HttpCookie cookie = Request.Cookies["localhost"];
+                _TokenHandler.Access_Token = cookie.Values["oauth_token"];
+                _TokenHandler.Access_Token_Secret = UnprotectSecret(cookie.Values["oauth_token_secret"]);
+                _TokenHandler.Verifier = cookie.Values["verifier"];
             }
 
             var v1UsersRequest = new v1_Users_Request(_TokenHandler);
