@@ -11,9 +11,9 @@ using Xunit;
 namespace XingNet.Tests
 {
     /// <summary>
-    /// One test a job, against the XING API stand-in and the site that ./run.sh test starts.
+    /// The library's calls and the site's pages, against the XING API stand-in and the site that ./run.sh test starts.
     /// </summary>
-    public class JobTests
+    public class SiteAndLibraryTests
     {
         static readonly string Api = Environment.GetEnvironmentVariable("XING_API_URL");
         const string Site = "http://127.0.0.1:8080";
